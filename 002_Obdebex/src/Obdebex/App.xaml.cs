@@ -1,0 +1,30 @@
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Obdebex
+{
+    public partial class App : Application
+    {
+        public String currentStanding { get; set; }
+        public App()
+        {
+            InitializeComponent();
+
+            MainPage = new AppShell();
+            currentStanding = "";
+        }
+
+        protected override void OnStart()
+        {
+        }
+
+        protected override void OnSleep()
+        {
+        }
+
+        protected override void OnResume()
+        {
+        }
+    }
+}
