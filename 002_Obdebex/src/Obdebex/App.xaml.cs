@@ -7,6 +7,7 @@ namespace Obdebex
     public partial class App : Application
     {
         public String currentStanding { get; set; }
+        public static String BaseUrl => Environment.GetEnvironmentVariable("OBDEBEX_URL") ?? "https://www.tournament-results.example/";
         public App()
         {
             InitializeComponent();

@@ -107,7 +107,7 @@ namespace Obdebex.ViewModels
         {
             Console.WriteLine("setDivision {0}", division);
             sDivision = division;
-            string url = "https://www.tournament-results.example/";
+            string url = App.BaseUrl;
             if (type == "TCG")
                 url = url + "standings/";
             else
@@ -142,7 +142,7 @@ namespace Obdebex.ViewModels
             if (((App)Xamarin.Forms.Application.Current).currentStanding == "")
             {
                 sDivision = "Masters";
-                string url = "https://www.tournament-results.example/";
+                string url = App.BaseUrl;
                 if (type == "TCG")
                     url = url + "standings/";
                 else

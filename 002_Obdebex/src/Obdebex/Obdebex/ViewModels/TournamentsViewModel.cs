@@ -52,11 +52,11 @@ namespace Obdebex.ViewModels
             try
             {
                 Items.Clear();
-                string url = "https://www.tournament-results.example/standings/tournaments.json";
+                string url = App.BaseUrl + "standings/tournaments.json";
                 sType = "TCG";
                 if (Shell.Current.CurrentItem.CurrentItem.Route.Contains("VG"))
                 {
-                    url = "https://www.tournament-results.example/standingsVGC/tournaments.json";
+                    url = App.BaseUrl + "standingsVGC/tournaments.json";
                     sType = "VG";
                 }
 
