@@ -31,9 +31,7 @@ namespace Obdebex.Models
             OppOppWinPercentage = string.Format("{0:N2}%", oppopp * 100);
             Comment = country;
             PointsText = Points.ToString()+"pts";
-            if (Country == "UK")
-                Country = "gb";
-            CountryUrl = "https://flagcdn.com/h60/" + Country.ToLower() + ".png";
+            CountryUrl = "https://flagcdn.com/h60/" + (Country == "UK" ? "gb" : Country.ToLower()) + ".png";
         }
     }
 }
