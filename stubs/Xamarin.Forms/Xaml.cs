@@ -37,7 +37,7 @@ namespace Xamarin.Forms.Xaml
             var type = o.GetType();
             foreach (var a in e.Attributes().Where(a => !a.IsNamespaceDeclaration))
             {
-                if (a.Name == X + "Name" && root != null)
+                if (a.Name == X + "Name")
                     root.names[a.Value] = o;
                 if (a.Name.Namespace != XNamespace.None)
                     continue;
