@@ -129,13 +129,16 @@ namespace Xamarin.Forms
             set { template = value; Rebuild(this, null); }
         }
 
+        // Items added at the end get views of their own; any other change makes them all again.
         void Rebuild(object sender, NotifyCollectionChangedEventArgs e)
         {
-            foreach (var view in children.ToArray())
-                view.Parent = null;
+            bool append = e?.Action == NotifyCollectionChangedAction.Add && e.NewStartingIndex == children.Count;
+            if (!append)
+                foreach (var view in children.ToArray())
+                    view.Parent = null;
             if (items == null || template == null)
                 return;
-            foreach (var item in items)
+            foreach (var item in append ? e.NewItems : items)
             {
                 var view = (BindableObject)template.CreateContent();
                 view.BindingContext = item;
