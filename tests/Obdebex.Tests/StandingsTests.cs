@@ -16,6 +16,12 @@ public class StandingsTests
     public void TappingATournamentOpensItsMastersStandings()
     {
         using var phone = new Phone();
+        // The site has no standings for Osaka: an empty list, and a refresh fetches them once they are there.
+        Assert.Equal(new[] { "[TCG]  VG", "== Osaka Special Event ==", "M S J", "search:" }, phone.Do("tap 1"));
+        var osaka = Directory.CreateDirectory(Path.Combine(phone.Data, "standings", "0000103", "masters")).FullName;
+        File.Copy(Path.Combine(phone.Data, "standings", "0000101", "masters", "0000101_Masters.json"), Path.Combine(osaka, "0000103_Masters.json"));
+        Assert.Equal(Masters, phone.Do("refresh").Skip(4));
+        phone.Do("back");
         Assert.Equal(new[] { "[TCG]  VG", "== Lille Regional Championship ==", "M S J", "search: " }.Concat(Masters), phone.Do("tap 2"));
         var vg = phone.Do("tab VG", "tap 2");
         Assert.Equal("== Vancouver VGC Regional ==", vg[1]);
@@ -33,6 +39,10 @@ public class StandingsTests
         Assert.Equal("2. 2 | Calem Xavier | 0-1-0 | 0pts | https://flagcdn.com/h60/fr.png | 0.00% | 100.00%", phone.Do("tap 2", "click S").Last());
         Assert.Equal("1. 1 | Ren Sato | 1-0-0 | 3pts | https://flagcdn.com/h60/jp.png | 100.00% | 0.00%", phone.Do("click J")[4]);
         Assert.Equal(Masters, phone.Do("click M").Skip(4));
+        // Vancouver has no Seniors on the site: an empty list, not the Masters, until M is clicked.
+        Assert.Equal(4, phone.Do("tab VG", "tap 2", "click S").Length);
+        Assert.Equal(4, phone.Do("refresh").Length);
+        Assert.Equal(6, phone.Do("click M").Length);
     }
 
     [Fact]

@@ -122,8 +122,16 @@ namespace Obdebex.ViewModels
             using (HttpClient client = new HttpClient())
             {
                 var parent = ((App)Xamarin.Forms.Application.Current);
-                string result = await client.GetStringAsync(url);
-                parent.currentStanding = result;
+                try
+                {
+                    string result = await client.GetStringAsync(url);
+                    parent.currentStanding = result;
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine(ex.Message);
+                    parent.currentStanding = null;
+                }
             }
 
             LoadItemsCommand.Execute(null);
@@ -156,8 +164,13 @@ namespace Obdebex.ViewModels
                 using (HttpClient client = new HttpClient())
                 {
                     var parent = ((App)Xamarin.Forms.Application.Current);
-                    string result = await client.GetStringAsync(url);
-                    parent.currentStanding = result;
+                    try
+                    {
+                        string result = await client.GetStringAsync(url);
+                        parent.currentStanding = result;
+                    }
+                    catch (Exception ex)
+                    { Console.WriteLine(ex.Message); }
                 }
             }
 
