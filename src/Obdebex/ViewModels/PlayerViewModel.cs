@@ -154,8 +154,8 @@ namespace Obdebex.ViewModels
 
                     }
                 }
-                catch (Exception hr)
-                { Console.WriteLine(hr.Message); }
+                catch (Exception ex)
+                { Console.WriteLine(ex.Message); }
             }
             catch (Exception ex)
             {

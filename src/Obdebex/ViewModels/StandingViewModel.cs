@@ -212,8 +212,8 @@ namespace Obdebex.ViewModels
                         }
                     }
                 }
-                catch (Exception tr)
-                { Console.WriteLine(tr.Message); }
+                catch (Exception ex)
+                { Console.WriteLine(ex.Message); }
             }
             catch (Exception ex)
             {

@@ -70,7 +70,7 @@ namespace Obdebex.ViewModels
                     try
                     {
                         var tournaments = JsonConvert.DeserializeObject<List<Tournament>>(result);
-                        foreach (var row in tournaments.OrderByDescending(assetStatus => assetStatus.date.start).ToList())
+                        foreach (var row in tournaments.OrderByDescending(tournament => tournament.date.start).ToList())
                         {
                             string date = row.date.start + " - " + row.date.end;
                             string nbplayer = "";
@@ -81,8 +81,8 @@ namespace Obdebex.ViewModels
                             Items.Add(new TournamentItem(row.id, row.name, date, nbplayer));
                         }
                     }
-                    catch (Newtonsoft.Json.JsonReaderException esy)
-                    { Console.WriteLine(esy.Message); };
+                    catch (Newtonsoft.Json.JsonReaderException ex)
+                    { Console.WriteLine(ex.Message); };
                        
                 }
             }
