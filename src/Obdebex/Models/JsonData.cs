@@ -1,4 +1,4 @@
-namespace Obdebex.ViewModels
+namespace Obdebex.Models
 {
     public class Date
     {
